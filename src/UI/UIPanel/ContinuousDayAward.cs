@@ -21,6 +21,14 @@ namespace Assets.Scripts.UI.UIPanel
         private WealthManager wealthManager;
         private ConfigDataManager configDataManager;
         private AchievementManager achievementManager;
+
+        /// <summary>
+        /// The award table, "AwardDayN" to "Wealth_Count".
+        /// </summary>
+        protected virtual JsonData AwardData
+        {
+            get { return configDataManager.ContinuousDayAwardData; }
+        }
         
         public override void OnInit()
         {
@@ -35,7 +43,7 @@ namespace Assets.Scripts.UI.UIPanel
         /// </summary>
         public void SetNewPlayerAward(int index)
         {
-            var data = configDataManager.ContinuousDayAwardData;
+            var data = AwardData;
             awardIndex = index;
             // Index is the 1-based day being claimed, so days before index-1 in 0-based order are
             // drawn as already claimed.
@@ -86,7 +94,7 @@ namespace Assets.Scripts.UI.UIPanel
         /// </summary>
         public void OnSureAchieveClick()
         {
-            var data = configDataManager.ContinuousDayAwardData;
+            var data = AwardData;
             string[] todayGet = data["AwardDay" + awardIndex].ToString().Split('_');
             string todaySpendType= todayGet[0];
             int todaySpendCount= int.Parse(todayGet[1]);

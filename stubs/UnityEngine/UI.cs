@@ -1,0 +1,167 @@
+// Stand-in for UnityEngine.UI, UnityEngine.Events and UnityEngine.EventSystems: the UI components
+// the game uses, UnityEvent, and the pointer events the player sends.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase
+    {
+        public abstract void RemoveAllListeners();
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        private readonly List<UnityAction> listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) => listeners.Add(call);
+        public override void RemoveAllListeners() => listeners.Clear();
+
+        public void Invoke()
+        {
+            foreach (var l in listeners.ToList()) l();
+        }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+        public override void RemoveAllListeners() => listeners.Clear();
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (var l in listeners.ToList()) l(arg0);
+        }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
+    }
+
+    public class PointerEventData
+    {
+        public Vector2 position { get; set; }
+        public RaycastResult pointerCurrentRaycast { get; set; }
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : MonoBehaviour
+    {
+        [SerializeField] private Color tint = Color.white;
+
+        public Color color { get => tint; set => tint = value; }
+        public void SetNativeSize() { }
+    }
+
+    public class Image : Graphic
+    {
+        [SerializeField] private Sprite image;
+
+        public Sprite sprite { get => image; set => image = value; }
+    }
+
+    public class Text : Graphic
+    {
+        [SerializeField] private string content = string.Empty;
+
+        public string text { get => content; set => content = value ?? string.Empty; }
+    }
+
+    public class Selectable : MonoBehaviour
+    {
+        [SerializeField] private bool isInteractable = true;
+
+        public bool interactable { get => isInteractable; set => isInteractable = value; }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (interactable) onClick.Invoke();
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        [SerializeField] private bool on;
+
+        public bool isOn
+        {
+            get => on;
+            set
+            {
+                if (on == value) return;
+                on = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (interactable) isOn = !isOn;
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        public class SliderEvent : UnityEvent<float> { }
+
+        public SliderEvent onValueChanged { get; } = new SliderEvent();
+        [SerializeField] private float current;
+
+        public float value
+        {
+            get => current;
+            set
+            {
+                var v = Mathf.Clamp(value, 0, 1);
+                if (current == v) return;
+                current = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        [SerializeField] private string content = string.Empty;
+
+        public string text { get => content; set => content = value ?? string.Empty; }
+    }
+
+    public class ScrollRect : MonoBehaviour
+    {
+        public float verticalNormalizedPosition { get; set; } = 1;
+    }
+}
