@@ -146,7 +146,7 @@ namespace UnityEngine
                 ["floats"] = Data.Where(p => p.Value is float).ToDictionary(p => p.Key, p => p.Value),
                 ["strings"] = Data.Where(p => p.Value is string).ToDictionary(p => p.Key, p => p.Value),
             };
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(file, new JsonSerializerOptions { WriteIndented = true }));
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(file, new JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
         }
 
         private static T Get<T>(string key, T defaultValue) => Data.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
