@@ -67,8 +67,7 @@ public class HouseClickPanel : Assets.Scripts.UI.UiPanelBase {
 		// unlock button is hidden.
 		if (unlockIndex <= 4) {
 			unlockCost = configDataManager.GetUnlockConfigCount(unlockIndex, nowInfo.Quality, isdog, 1);
-			// The bone cost always reads the non-dog table (false, 0), even for dogs.
-			unlockBoneCost = configDataManager.GetUnlockConfigCount(unlockIndex, nowInfo.Quality, false, 0);
+			unlockBoneCost = configDataManager.GetUnlockConfigCount(unlockIndex, nowInfo.Quality, isdog, 0);
 		}
 		//是否可解锁
 		bool unlockEnable = unlockIndex <= 4 && wealthManager.Toy.Value >= unlockCost && wealthManager.Bone.Value >= unlockBoneCost;

@@ -134,9 +134,7 @@ namespace Assets.Scripts.GameMap
             int count = wealthManager.HouseInfoDictionary[houseIndex].UnlockDogActionCount;
             for (int i = 1; i <= count; i++)
             {
-                // Every pass opens action number count, not i, so with count 3 action 3 is opened
-                // three times.
-                house.OpenDogAction(count, true, false);
+                house.OpenDogAction(i, true, false);
             }
 
             // Registered by the prefab's HouseIndex, not the houseIndex argument; a duplicate

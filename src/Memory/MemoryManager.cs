@@ -376,7 +376,7 @@ namespace Assets.Scripts.Memory
             {
                 PlayerPrefs.SetInt("OfflineDay", nowTime.DayOfYear);
 
-                // Only an exactly consecutive day continues the streak; any gap resets it to 1.
+                // Only an exactly consecutive day continues the streak; any gap restarts it at day 1.
                 if (offlineDay + 1 == nowTime.DayOfYear)
                 {
                     var dayAward =
@@ -401,7 +401,8 @@ namespace Assets.Scripts.Memory
                 }
                 else
                 {
-                    PlayerPrefs.SetInt("ContinuousDay", 1);
+                    // A gap shows day 1 again and, as above, stores the next day, 2.
+                    PlayerPrefs.SetInt("ContinuousDay", 2);
 
                     var dayAward = (ContinuousDayAward)uiManager.ShowBox(UiPanelType.ContinuousDayAward);
                     dayAward.SetNewPlayerAward(1);

@@ -273,6 +273,7 @@ namespace Assets.Scripts.Scenes
         {
             var panel = Panel<HouseOperationPanel>(root, UiPanelType.HouseOperationPanel);
             panel.changeOptionToggle = Add<Toggle>("changeOptionToggle", panel.transform);
+            panel.changeOptionToggle.isOn = true;
             var housePage = Obj("HousePage", panel.transform);
             var dogPage = Obj("DogPage", panel.transform, false);
             panel.options = new[] { housePage, dogPage };
@@ -288,6 +289,12 @@ namespace Assets.Scripts.Scenes
             var friends = Obj("DogFriends", dogPage.transform, false);
             panel.option1Items = new[] { houseInfo, decorate };
             panel.option2Items = new[] { dogInfo, action, friends };
+            foreach (var tabs in new[] { panel.option1ItemToggles, panel.option2ItemToggles })
+            {
+                var group = tabs[0].gameObject.AddComponent<ToggleGroup>();
+                foreach (var tab in tabs) tab.group = group;
+                tabs[0].isOn = true;
+            }
 
             panel.houseProduceInfo = Obj("houseProduceInfo", houseInfo.transform).transform;
             panel.houseLevelUpButton = Add<Button>("houseLevelUpButton", houseInfo.transform);

@@ -40,7 +40,8 @@ namespace PathologicalGames
             else
             {
                 var prefab = prefabs.First(p => p.name == prefabName);
-                instance = Instantiate(prefab, parent ? parent : transform, false);
+                instance = Instantiate(prefab, transform, false);
+                instance.SetParent(parent ? parent : transform, false);
                 instance.name = prefabName + (spawned.Count(s => s.prefab == prefabName) + despawned.Count(d => d.prefab == prefabName) + 1).ToString("000");
             }
             spawned.Add((prefabName, instance));

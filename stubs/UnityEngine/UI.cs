@@ -115,6 +115,18 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] private bool on;
+        private ToggleGroup toggleGroup;
+
+        /// <summary>Turning one toggle of a group on turns the others off.</summary>
+        public ToggleGroup group
+        {
+            get => toggleGroup;
+            set
+            {
+                toggleGroup = value;
+                value.toggles.Add(this);
+            }
+        }
 
         public bool isOn
         {
@@ -123,14 +135,20 @@ namespace UnityEngine.UI
             {
                 if (on == value) return;
                 on = value;
+                if (value && toggleGroup) toggleGroup.toggles.Where(t => t != this).ToList().ForEach(t => t.isOn = false);
                 onValueChanged.Invoke(value);
             }
         }
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (interactable) isOn = !isOn;
+            if (interactable && !(on && toggleGroup)) isOn = !isOn;
         }
+    }
+
+    public class ToggleGroup : MonoBehaviour
+    {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
     }
 
     public class Slider : Selectable

@@ -285,12 +285,12 @@ namespace Assets.Scripts.UI.UIPanel
             //随机幼崽的形状和颜色
             int shapeIndex = RandomSelect(dogindex1, dogindex2);
             string colorHexStr = RandomSelect(dog1Data.DogColor, dog2Data.DogColor);
+            babyInfo.Birthday = System.DateTime.Today.ToString("yyyy.MM.dd");
             string identity = string.Format("{0}_{1}-{2}", dogindex1, dogindex2, babyInfo.Birthday);
             // The int overload of Range excludes the upper bound, so the style is 0 or 1.
             int styleIndex = UnityEngine.Random.Range(0, 2);
             //幼崽房子显示信息
             babyInfo.BabyName = "???";
-            babyInfo.Birthday = System.DateTime.Today.ToString("yyyy.MM.dd");
             babyInfo.ColorHexStr = colorHexStr;
             babyInfo.ParentId1 = dogindex1;
             babyInfo.ParentId2 = dogindex2;
