@@ -61,9 +61,13 @@ namespace Tests
             return text;
         }
 
+        /// <summary>Set by a test that expects the game to log an error.</summary>
+        public bool AllowErrors { get; set; }
+
         public void Dispose()
         {
             Player.Out = Console.Out;
+            if (!AllowErrors) Assert.DoesNotContain("[error]", Log);
             try
             {
                 Directory.Delete(SaveFolder, true);

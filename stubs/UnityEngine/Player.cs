@@ -113,7 +113,7 @@ namespace UnityEngine
         {
             IEnumerable<Transform> level = Engine.objects.Where(o => o.transform.parent == null).Select(o => o.transform);
             Transform found = null;
-            foreach (var part in path.Split('/'))
+            foreach (var part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
             {
                 var name = part;
                 int index = 0, open = part.LastIndexOf('[');
@@ -184,7 +184,7 @@ namespace UnityEngine
             var to = toPath == null ? null : Target(toPath);
             if (from == null || (toPath != null && to == null)) return;
             bool touch = Application.platform == RuntimePlatform.Android;
-            Vector2 start = from.transform.position;
+            Vector2 start = to ? (Vector2)from.transform.position : new Vector2(Screen.width / 2, Screen.height / 2);
             GameObject pressed = null, dragged = null;
             const int steps = 10;
             Engine.Frame(() =>
