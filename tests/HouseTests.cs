@@ -16,6 +16,18 @@ namespace Tests
         public static void Code(Session s, string code) => s.Do("click " + Ui + "MainPanel/ShareAwardPanel",
             "type " + Ui + "ShareAwardPanel/codeInputField " + code, "click " + Ui + "ShareAwardPanel/ExchangeButtonClick", "wait 0.1");
 
+        /// <summary>Reads and closes every queued tip.</summary>
+        public static string Tips(Session s)
+        {
+            var tips = "";
+            for (int i = 0; i < 20 && s.Show(Ui + "TipPanel") != ""; i++)
+            {
+                tips += s.Show(Ui + "TipPanel");
+                s.Do("click " + Ui + "TipPanel/HideBox");
+            }
+            return tips;
+        }
+
         [Fact]
         public void B1_HouseMenuShowsAffordableButtonsWithCosts()
         {
