@@ -5,6 +5,7 @@ using Assets.Scripts.Achievement;
 using Assets.Scripts.Audio;
 using Assets.Scripts.BabyFarm;
 using Assets.Scripts.ConfigData;
+using Assets.Scripts.Effects;
 using Assets.Scripts.GameMap;
 using Assets.Scripts.Memory;
 using Assets.Scripts.Production;
@@ -57,6 +58,9 @@ namespace Assets.Scripts.Scenes
 
             var camera = Obj("MainCamera").AddComponent<Camera>();
             camera.gameObject.tag = "MainCamera";
+            var flash = Obj("ScreenshotCamera").AddComponent<Camera>();
+            flash.enabled = false;
+            flash.gameObject.AddComponent<ScreenshotEffect>();
             var virtualCamera = Obj("VirtualCamera").AddComponent<CinemachineVirtualCamera>();
             virtualCamera.m_Lens.OrthographicSize = 15;
             var confiner = virtualCamera.gameObject.AddComponent<CinemachineConfiner>();
