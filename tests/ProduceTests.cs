@@ -37,6 +37,19 @@ namespace Tests
         }
 
         [Fact]
+        public void C1_O3_HousesFillOverTimeAndTheFlagScalesWithZoom()
+        {
+            using var s = Session.InGame();
+            s.Do("wait 290");
+            Assert.DoesNotContain("harvestLogo", s.Show(House1));
+            s.Do("wait 11");
+            Assert.Contains("harvestLogo", s.Show(House1));
+            Assert.Equal((1 + 7.5f / 27.5f) * 1.5f, s.Find(House1 + "/harvestLogo").transform.localScale.x, 2);
+            s.Do("scroll -100", "wait 0.1");
+            Assert.Equal(3f, s.Find(House1 + "/harvestLogo").transform.localScale.x, 2);
+        }
+
+        [Fact]
         public void C1_ResumeAddsTimeAwayFromPause()
         {
             using var s = Session.InGame();
