@@ -200,11 +200,11 @@ namespace Assets.Scripts.Scenes
             var game4 = Panel<DogGame4Panel>(root, UiPanelType.DogGame4Panel, false);
             Button("OnBreakFindDogClick", game4.transform, game4.OnBreakFindDogClick);
 
-            var news = Panel<EveryDayNewsPanel>(root, UiPanelType.EveryDayNewsPanel, false);
+            var news = Panel<EveryDayNewsPanel>(root, UiPanelType.EveryDayNewsPanel);
             news.playAdsObj = Obj("playAdsObj", news.transform, false);
             Button("OnContinuteWatchClick", news.playAdsObj.transform, news.OnContinuteWatchClick);
-            DayAward(Panel<ContinuousDayAward>(root, UiPanelType.ContinuousDayAward, false), 28);
-            DayAward(Panel<NewPlayerDayAward>(root, UiPanelType.NewPlayerDayAward, false), 7);
+            DayAward(Panel<ContinuousDayAward>(root, UiPanelType.ContinuousDayAward), 28);
+            DayAward(Panel<NewPlayerDayAward>(root, UiPanelType.NewPlayerDayAward), 7);
             var offline = Panel<OfflineAwardPanel>(root, UiPanelType.OfflineAwardPanel);
             Button("OnSureAchieveClick", offline.transform, offline.OnSureAchieveClick);
 

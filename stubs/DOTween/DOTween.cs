@@ -89,8 +89,6 @@ namespace DG.Tweening
 
         public void Pause() => playing = false;
 
-        public void Play() => playing = true;
-
         public void Restart()
         {
             elapsed = 0;

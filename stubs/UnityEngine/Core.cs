@@ -12,7 +12,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => 1f / 60f;
-        public static float time => (float)Engine.time;
     }
 
     public static class Debug
@@ -226,7 +225,6 @@ namespace UnityEngine
     {
         internal string scene;
         public bool allowSceneActivation { get; set; } = true;
-        public bool isDone { get; internal set; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -43,7 +43,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
             Engine.Instantiate(original, parent, worldPositionStays);
 
-        public static void Destroy(Object obj) => Engine.Destroy(obj);
     }
 
     public sealed class GameObject : Object
@@ -52,8 +51,6 @@ namespace UnityEngine
         internal bool self = true;
         internal bool placeholder;
         internal bool isPrefab;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -67,7 +64,6 @@ namespace UnityEngine
         public Transform transform { get; }
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public bool activeSelf => self;
 
         public bool activeInHierarchy =>
             self && !isPrefab && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -230,7 +226,5 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
-
-        public void StopAllCoroutines() => Engine.StopCoroutine(this, null);
     }
 }

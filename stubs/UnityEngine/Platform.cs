@@ -66,8 +66,6 @@ namespace UnityEngine.iOS
 
         static NotificationServices() => Engine.Reset += scheduled.Clear;
 
-        public static LocalNotification[] scheduledLocalNotifications => scheduled.ToArray();
-
         public static void ScheduleLocalNotification(LocalNotification notification)
         {
             scheduled.Add(notification);
