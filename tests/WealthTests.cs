@@ -128,17 +128,27 @@ namespace Tests
         }
 
         [Fact]
-        public void G1_BuyingIsDeclinedUnlessATestMakesTheStorePay()
+        public void G1_G2_IPhoneBuyWaitsForTheStore_DeclinedUnlessATestMakesItPay_AndroidIsUnavailable()
         {
             using var s = Session.InGame();
             Assert.Contains("[purchase] store ready: can_60, can_300, toy_50", s.Log);
-            s.Do("click " + Ui + "MainPanel/ShopPanel", "click " + Shop + "OnPurchasingItemClick(can_60)", "wait 0.1");
-            Assert.Contains("[purchase] can_60: declined", s.Log);
-            Assert.Contains("不支持的支付方式", s.Show(Ui + "TipPanel"));
+            Environment.SetEnvironmentVariable("UNITY_PLATFORM", "IPhonePlayer");
+            s.Do("click " + Ui + "MainPanel/ShopPanel", "click " + Shop + "OnPurchasingItemClick(can_300)");
+            Assert.Contains("waitPurchaseObj", s.Show(Ui + "ShopPanel"));
+            s.Do("wait 0.1");
+            Assert.DoesNotContain("waitPurchaseObj", s.Show(Ui + "ShopPanel"));
+            Assert.Equal(OneTip("不支持的支付方式！"), Tips(s));
             Assert.Equal(100, FindWealth(s).Can.Value);
             UnityPurchasing.PayForTests(true);
             s.Do("click " + Shop + "OnPurchasingItemClick(toy_50)", "wait 0.1");
             Assert.Equal(70, FindWealth(s).Toy.Value);
+            Assert.DoesNotContain("waitPurchaseObj", s.Show(Ui + "ShopPanel"));
+            Environment.SetEnvironmentVariable("UNITY_PLATFORM", "Android");
+            Tips(s);
+            s.Do("click " + Shop + "OnPurchasingItemClick(can_60)", "wait 0.1");
+            Assert.Equal(OneTip("支付不可用！"), Tips(s));
+            Assert.Equal(100, FindWealth(s).Can.Value);
+            string OneTip(string tip) => $"TipPanel\n  HideBox [button]\n  tipText \"{tip}\"\n";
         }
 
         [Fact]

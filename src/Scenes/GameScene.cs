@@ -16,6 +16,7 @@ using cn.sharesdk.unity3d;
 using Cinemachine;
 using LitJson;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using static Assets.Scripts.Scenes.Prefabs;
 
@@ -46,7 +47,7 @@ namespace Assets.Scripts.Scenes
             managers.AddComponent<AudioSource>();
             managers.AddComponent<ShareManager>();
             var channel = managers.AddComponent<ChannelSdkManager>();
-            var purchaseManager = managers.AddComponent<PurchaseManager>();
+            managers.AddComponent<PurchaseManager>();
             var uiManager = managers.AddComponent<UiManager>();
             var gameManager = managers.AddComponent<GameManager>();
             SetChannel(channel, gameManager);
@@ -92,7 +93,7 @@ namespace Assets.Scripts.Scenes
             FlowItemPool(canvas);
             ItemPool(canvas);
             uiManager.uipanelRoot = Obj("UiPanels", canvas).transform;
-            Panels(uiManager.uipanelRoot, purchaseManager);
+            Panels(uiManager.uipanelRoot);
         }
 
         /// <summary>
@@ -152,7 +153,7 @@ namespace Assets.Scripts.Scenes
             return panel;
         }
 
-        private static void Panels(Transform root, PurchaseManager purchaseManager)
+        private static void Panels(Transform root)
         {
             var main = Panel<UiPanelBase>(root, UiPanelType.MainPanel, false, true);
             main.gameObject.AddComponent<IphoneXAdapter>().relativeMove = new Vector2(0, -60);
@@ -180,7 +181,7 @@ namespace Assets.Scripts.Scenes
 
             HouseClickPanel(root);
             HouseOperationPanel(root);
-            ShopPanel(root, purchaseManager);
+            ShopPanel(root);
             LevelUpPanel<DogLevelUpPanel>(root, UiPanelType.DogLevelUpPanel, out var dogTexts).aniAllTextRoot = dogTexts;
             LevelUpPanel<HouseLevelUpPanel>(root, UiPanelType.HouseLevelUpPanel, out var houseTexts).aniAllTextRoot = houseTexts;
             Panel<UiPanelBase>(root, UiPanelType.LevelUpPanel);
@@ -329,7 +330,7 @@ namespace Assets.Scripts.Scenes
             Button("OnShareButtonClick", panel.transform, panel.OnShareButtonClick);
         }
 
-        private static void ShopPanel(Transform root, PurchaseManager purchaseManager)
+        private static void ShopPanel(Transform root)
         {
             var panel = Panel<ShopPanel>(root, UiPanelType.ShopPanel);
             panel.achieveScoreSlider = Add<Slider>("achieveScoreSlider", panel.transform);
@@ -352,11 +353,10 @@ namespace Assets.Scripts.Scenes
             IDictionary products = JsonMapper.ToObject(Resources.Load<TextAsset>("Config/PurchasingItem").text);
             foreach (string id in products.Keys)
             {
-                Button("OnPurchasingItemClick(" + id + ")", panel.transform, () =>
-                {
-                    panel.OnPurchasingItemClick(id);
-                    purchaseManager.OnPurchaseItem(id);
-                });
+                var buy = Button("OnPurchasingItemClick(" + id + ")", panel.transform, () => panel.OnPurchasingItemClick(id)).gameObject.AddComponent<IAPButton>();
+                buy.productId = id;
+                buy.onPurchaseComplete.AddListener(_ => panel.OnPurchaseComplete(id));
+                buy.onPurchaseFailed.AddListener(panel.OnPurchaseFailed);
             }
         }
 

@@ -1,9 +1,13 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing), a billing service that is not rebuilt: the store
 // initialises with the builder's products a frame later and answers every purchase unpaid
-// (PaymentDeclined). Only a test's own call to UnityPurchasing.PayForTests makes it pay.
+// (PaymentDeclined), to its listener or to the purchase button (IAPButton) that asked. Only a test's
+// own call to UnityPurchasing.PayForTests makes it pay.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UniRx;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace UnityEngine.Purchasing
 {
@@ -85,22 +89,37 @@ namespace UnityEngine.Purchasing
             });
         }
 
+        /// <summary>Answers a purchase a frame later: paid only when a test asked for it.</summary>
+        internal static void Answer(string productId, Action<Product> paid, Action<Product, PurchaseFailureReason> failed)
+        {
+            var product = new Product { definition = new ProductDefinition { id = productId } };
+            Player.Log($"[purchase] {productId}: {(pays ? "paid" : "declined")}");
+            Observable.TimerFrame(1).Subscribe(_ =>
+            {
+                if (pays) paid(product);
+                else failed(product, PurchaseFailureReason.PaymentDeclined);
+            });
+        }
+
         private class Store : IStoreController, IExtensionProvider
         {
             public IStoreListener listener;
             public List<Product> products;
 
-            public void InitiatePurchase(string productId)
-            {
-                var product = products.FirstOrDefault(p => p.definition.id == productId)
-                              ?? new Product { definition = new ProductDefinition { id = productId } };
-                Player.Log($"[purchase] {productId}: {(pays ? "paid" : "declined")}");
-                Observable.TimerFrame(1).Subscribe(_ =>
-                {
-                    if (pays) listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
-                    else listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-                });
-            }
+            public void InitiatePurchase(string productId) =>
+                Answer(productId, p => listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = p }), listener.OnPurchaseFailed);
         }
+    }
+
+    /// <summary>The purchase button: a tap on its Button buys productId; the answer goes to its events.</summary>
+    [RequireComponent(typeof(Button))]
+    public class IAPButton : MonoBehaviour
+    {
+        public string productId;
+        public UnityEvent<Product> onPurchaseComplete = new UnityEvent<Product>();
+        public UnityEvent<Product, PurchaseFailureReason> onPurchaseFailed = new UnityEvent<Product, PurchaseFailureReason>();
+
+        private void Awake() =>
+            GetComponent<Button>().onClick.AddListener(() => UnityPurchasing.Answer(productId, onPurchaseComplete.Invoke, onPurchaseFailed.Invoke));
     }
 }

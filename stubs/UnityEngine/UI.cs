@@ -11,6 +11,8 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
     public abstract class UnityEventBase
     {
         public abstract void RemoveAllListeners();
@@ -39,6 +41,19 @@ namespace UnityEngine.Events
         public void Invoke(T0 arg0)
         {
             foreach (var l in listeners.ToList()) l(arg0);
+        }
+    }
+
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        private readonly List<UnityAction<T0, T1>> listeners = new List<UnityAction<T0, T1>>();
+
+        public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
+        public override void RemoveAllListeners() => listeners.Clear();
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (var l in listeners.ToList()) l(arg0, arg1);
         }
     }
 }
