@@ -83,7 +83,7 @@ namespace Tests
         }
 
         [Fact]
-        public void K1_BreedingTwoFullFriendsSeatsAPuppy_RefusedWithoutBones()
+        public void K1_BreedingTwoFullFriendsSeatsAPuppy_TwiceADay_RefusedWithoutBones()
         {
             using var s = Session.InGame(2);
             Code(s, Friends100);
@@ -93,12 +93,16 @@ namespace Tests
             Breed(s);
             Assert.Contains("SexSuccess", s.Show(Ui + "SexPanel"));
             Assert.Equal(6000, FindWealth(s).Bone.Value);
-            var id = "1_2-" + DateTime.Today.ToString("yyyy.MM.dd");
-            Assert.True(Farmer(s).DogBabyDictionary.ContainsKey(id));
-            Assert.Equal(id, FindWealth(s).HouseInfoDictionary[1].FriendBabyDic[2]);
             Assert.Equal(1, Achievements(s).AchievementStateDictionary[13].Progress);
             s.Do("click " + Ui + "SexPanel/HideBox");
             Assert.Contains("SeatBaby001", s.Show(Farm + "seatRoot"));
+            Breed(s);
+            s.Do("click " + Ui + "SexPanel/HideBox");
+            Assert.Contains("SeatBaby002", s.Show(Farm + "seatRoot"));
+            var ids = Farmer(s).DogBabyDictionary.Keys.ToList();
+            Assert.Equal(2, ids.Count);
+            Assert.All(ids, id => Assert.StartsWith("1_2-" + DateTime.Today.ToString("yyyy.MM.dd"), id));
+            Assert.Equal(ids[1], FindWealth(s).HouseInfoDictionary[1].FriendBabyDic[2]);
         }
 
         [Fact]

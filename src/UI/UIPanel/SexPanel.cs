@@ -286,7 +286,7 @@ namespace Assets.Scripts.UI.UIPanel
             int shapeIndex = RandomSelect(dogindex1, dogindex2);
             string colorHexStr = RandomSelect(dog1Data.DogColor, dog2Data.DogColor);
             babyInfo.Birthday = System.DateTime.Today.ToString("yyyy.MM.dd");
-            string identity = string.Format("{0}_{1}-{2}", dogindex1, dogindex2, babyInfo.Birthday);
+            string identity = string.Format("{0}_{1}-{2}", dogindex1, dogindex2, System.DateTime.Now.ToString("yyyy.MM.dd HH:mm:ss.fffffff"));
             // The int overload of Range excludes the upper bound, so the style is 0 or 1.
             int styleIndex = UnityEngine.Random.Range(0, 2);
             //幼崽房子显示信息
