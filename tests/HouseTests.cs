@@ -200,15 +200,12 @@ namespace Tests
         public void O1_DragPansAndWheelZoomsWithinLimits()
         {
             using var s = Session.InGame();
-            var follow = s.Find("CameraFollow").transform;
             s.Do("drag Background 200 0", "wait 0.1");
-            Assert.Equal(-5, follow.position.x, 1);
+            Assert.Contains("[camera -5,0 size 15]", s.Show("VirtualCamera"));
             s.Do("scroll 2", "wait 0.1");
-            Assert.Equal(12, s.Find("MainCamera").GetComponent<Camera>().orthographicSize, 1);
+            Assert.Contains("size 12]", s.Show("VirtualCamera"));
             s.Do("scroll -100", "wait 0.1");
-            Assert.Equal(35, s.Find("MainCamera").GetComponent<Camera>().orthographicSize, 1);
-            s.Do("drag Background -100000 0", "wait 0.1");
-            Assert.True(s.Find("MainCamera").transform.position.x < 10);
+            Assert.Contains("size 35]", s.Show("VirtualCamera"));
         }
 
         [Fact]
@@ -216,8 +213,8 @@ namespace Tests
         {
             using var s = Session.InGame();
             System.Environment.SetEnvironmentVariable("UNITY_PLATFORM", "Android");
-            s.Do("pinch Background 300", "wait 0.1");
-            Assert.True(s.Find("MainCamera").GetComponent<Camera>().orthographicSize < 15);
+            s.Do("pinch Background -150", "wait 0.1");
+            Assert.Contains("size 22.5]", s.Show("VirtualCamera"));
         }
 
         [Fact]

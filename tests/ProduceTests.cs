@@ -44,9 +44,9 @@ namespace Tests
             Assert.DoesNotContain("harvestLogo", s.Show(House1));
             s.Do("wait 11");
             Assert.Contains("harvestLogo", s.Show(House1));
-            Assert.Equal((1 + 7.5f / 27.5f) * 1.5f, s.Find(House1 + "/harvestLogo").transform.localScale.x, 2);
+            Assert.Contains("harvestLogo [scale 1.91]", s.Show(House1));
             s.Do("scroll -100", "wait 0.1");
-            Assert.Equal(3f, s.Find(House1 + "/harvestLogo").transform.localScale.x, 2);
+            Assert.Contains("harvestLogo [scale 3]", s.Show(House1));
         }
 
         [Fact]
@@ -105,7 +105,7 @@ namespace Tests
             using var s = Session.InGame();
             var house = WaitForIdea(s, 2);
             Assert.Equal(0, Play(s, house));
-            Assert.Equal(7.5, s.Find("MainCamera").GetComponent<Camera>().orthographicSize, 1);
+            Assert.Contains("size 7.5]", s.Show("VirtualCamera"));
             Assert.Contains("leaveTimeText", s.Show(Ui + "DogGame2LeaveTime"));
             s.Do("wait 10.5");
             Assert.Equal(2, FindWealth(s).Heart.Value);

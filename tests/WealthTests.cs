@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.UI;
 using Xunit;
 using static Tests.HouseTests;
 
@@ -35,9 +34,9 @@ namespace Tests
         {
             using var s = Session.InGame();
             s.Do("click " + Ui + "TopMoneyPanel/OnBuyCanClick", "wait 1");
-            Assert.Equal(0.5f, s.Find(Shop + "shopScrollRect").GetComponent<ScrollRect>().verticalNormalizedPosition, 2);
+            Assert.Contains("[scroll 0.5]", s.Show(Shop + "shopScrollRect"));
             s.Do("click " + Ui + "TopMoneyPanel/OnBuyBoneClick", "wait 1");
-            Assert.Equal(0f, s.Find(Shop + "shopScrollRect").GetComponent<ScrollRect>().verticalNormalizedPosition, 2);
+            Assert.Contains("[scroll 0]", s.Show(Shop + "shopScrollRect"));
             Assert.Contains("boneText \"500\"", s.Show(Ui + "TopMoneyPanel"));
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for Cinemachine 2.x: each frame the main camera takes the virtual camera's Follow
+// Stand-in for Cinemachine 2.x: each frame the virtual camera and the main camera take the Follow
 // position and lens size, clamped into the confiner's rectangle.
 using UnityEngine;
 
@@ -25,7 +25,7 @@ namespace Cinemachine
             var target = Follow ? Follow.position : cam.transform.position;
             var confiner = GetComponent<CinemachineConfiner>();
             if (confiner) target = confiner.Clamp(target, m_Lens.OrthographicSize);
-            cam.transform.position = new Vector3(target.x, target.y, cam.transform.position.z);
+            cam.transform.position = transform.position = new Vector3(target.x, target.y, cam.transform.position.z);
         }
     }
 

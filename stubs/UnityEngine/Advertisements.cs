@@ -1,6 +1,6 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements), an ad service that is not rebuilt: an ad is
-// always ready; Show logs the placement and a frame later answers with UNITY_ADS_RESULT
-// (Finished, Skipped or Failed; default Finished).
+// ready unless UNITY_ADS_RESULT is NotReady; Show logs the placement and a frame later answers with
+// UNITY_ADS_RESULT (Finished, Skipped or Failed; default Finished).
 using System;
 using UniRx;
 
@@ -15,7 +15,7 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static bool IsReady() => true;
+        public static bool IsReady() => Environment.GetEnvironmentVariable("UNITY_ADS_RESULT") != "NotReady";
 
         public static void Show(string placementId) => Show(placementId, null);
 

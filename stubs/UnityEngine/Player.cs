@@ -35,7 +35,7 @@ namespace UnityEngine
             Engine.Restart();
             PlayerPrefs.Forget();
             Input.EndFrame();
-            Input.mouseHeld = false;
+            Input.mouseHeld = Input.backButtonLeavesApp = false;
             Input.touches = new Touch[0];
             Engine.StartScene(scene);
         }
@@ -78,7 +78,13 @@ namespace UnityEngine
                     With<Slider>(Arg(1), s => s.value = Num(2));
                     break;
                 case "key":
-                    Engine.Frame(() => Input.keys.Add(Enum.Parse<KeyCode>(Arg(1))));
+                    var key = Enum.Parse<KeyCode>(Arg(1));
+                    Engine.Frame(() =>
+                    {
+                        Input.keys.Add(key);
+                        // On Android the back key leaves the app when the game asks for it.
+                        if (key == KeyCode.Escape && Input.backButtonLeavesApp && Application.platform == RuntimePlatform.Android) Application.Quit();
+                    });
                     break;
                 case "wait":
                     for (int i = (int)Math.Round(Num(1) * 60); i > 0 && !HasQuit; i--) Engine.Frame(null);
@@ -253,6 +259,8 @@ namespace UnityEngine
             return text.ToString();
         }
 
+        private static string Round(float value) => value.ToString("0.##", CultureInfo.InvariantCulture);
+
         private static void Describe(GameObject go, int depth, StringBuilder text)
         {
             if (!go.activeInHierarchy) return;
@@ -276,7 +284,13 @@ namespace UnityEngine
                         text.Append(t.isOn ? " [toggle on]" : " [toggle off]");
                         break;
                     case Slider s:
-                        text.Append($" [slider {s.value.ToString("0.##", CultureInfo.InvariantCulture)}]");
+                        text.Append($" [slider {Round(s.value)}]");
+                        break;
+                    case ScrollRect r:
+                        text.Append($" [scroll {Round(r.verticalNormalizedPosition)}]");
+                        break;
+                    case Cinemachine.CinemachineVirtualCamera v:
+                        text.Append($" [camera {Round(v.transform.position.x)},{Round(v.transform.position.y)} size {Round(v.m_Lens.OrthographicSize)}]");
                         break;
                     case Image i when i.sprite:
                         text.Append($" [image {i.sprite.assetPath ?? i.sprite.name}]");
@@ -286,6 +300,8 @@ namespace UnityEngine
                         break;
                 }
             }
+            var scale = go.transform.localScale;
+            if (scale.x != 1 || scale.y != 1) text.Append($" [scale {Round(scale.x)}{(scale.y != scale.x ? "," + Round(scale.y) : "")}]");
             text.Append('\n');
             foreach (var child in go.transform.children.ToList()) Describe(child.go, depth + 1, text);
         }
