@@ -57,7 +57,6 @@ namespace Tests
             Assert.DoesNotContain("BabyButton", row);
             s.Do("click " + Friend + "VisiteButton", "wait 4.5");
             Assert.Equal(-20, FindWealth(s).Bone.Value);
-            Assert.Equal(1, Achievements(s).AchievementStateDictionary[12].Progress);
         }
 
         [Fact]

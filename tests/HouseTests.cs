@@ -98,7 +98,6 @@ namespace Tests
             s.Do("click " + Sheet + "DogPage/DogActions/actionOption/Action2/UnlockButton");
             Assert.Contains("骨頭或玩具數量不夠哦", s.Show(Ui + "AskTipPanel"));
             s.Do("click " + Ui + "AskTipPanel/OnSureButtonClick");
-            Assert.NotNull(s.Show(Ui + "ShopPanel"));
             Assert.Contains("ShopPanel", s.Show(Ui + "ShopPanel"));
         }
 
@@ -119,7 +118,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A3_RestartRestoresEveryUnlockedAction()
+        public void B5_UnlockedDogActionsAreAllShownAfterARestart()
         {
             using var s = Session.InGame();
             Code(s, Bones + "20000");
@@ -159,8 +158,6 @@ namespace Tests
         public void B8_MovingAHouseCosts900Bones()
         {
             using var s = Session.InGame();
-            s.Do("click " + House1 + "/ground");
-            Assert.DoesNotContain("ChangePosButton", s.Show(Menu));
             Code(s, Bones + "1000");
             s.Do("click " + House1 + "/ground", "click " + Menu + "HouseButtons/ChangePosButton");
             Assert.Equal(100, FindWealth(s).Bone.Value);

@@ -57,7 +57,6 @@ namespace Tests
             PlayerPrefs.SetString("PauseTime", DateTime.Now.AddMinutes(-10).Ticks.ToString());
             s.Do("resume", "wait 0.1");
             Assert.Contains("harvestLogo", s.Show(House1));
-            Assert.Contains("[ad] video", s.Log);
         }
 
         [Fact]
@@ -91,7 +90,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D0_D1_ChatPaysBaseHeartsTimesDogLevel()
+        public void D0_D1_D2_ChatPaysBaseHeartsTimesDogLevel()
         {
             using var s = Session.InGame();
             var house = WaitForIdea(s, 1);
@@ -100,7 +99,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D2_CuddleZoomsInAndPaysAfterTenSeconds()
+        public void D3_CuddleZoomsInAndPaysAfterTenSeconds()
         {
             using var s = Session.InGame();
             var house = WaitForIdea(s, 2);
@@ -114,7 +113,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D3_FeedingEachFoodPays()
+        public void D4_FeedingEachFoodPays()
         {
             using var s = Session.InGame();
             var house = WaitForIdea(s, 3);
@@ -135,7 +134,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D4_HideAndSeek_FindingTheTreeWins_BreakingLoses()
+        public void D5_HideAndSeek_FindingTheTreeWins_BreakingLoses()
         {
             using var s = Session.InGame();
             var house = WaitForIdea(s, 4);

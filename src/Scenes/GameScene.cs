@@ -5,7 +5,6 @@ using Assets.Scripts.Achievement;
 using Assets.Scripts.Audio;
 using Assets.Scripts.BabyFarm;
 using Assets.Scripts.ConfigData;
-using Assets.Scripts.Effects;
 using Assets.Scripts.GameMap;
 using Assets.Scripts.Memory;
 using Assets.Scripts.Production;
@@ -59,9 +58,6 @@ namespace Assets.Scripts.Scenes
 
             var camera = Obj("MainCamera").AddComponent<Camera>();
             camera.gameObject.tag = "MainCamera";
-            var flash = Obj("ScreenshotCamera").AddComponent<Camera>();
-            flash.enabled = false;
-            flash.gameObject.AddComponent<ScreenshotEffect>();
             var virtualCamera = Obj("VirtualCamera").AddComponent<CinemachineVirtualCamera>();
             virtualCamera.m_Lens.OrthographicSize = 15;
             var confiner = virtualCamera.gameObject.AddComponent<CinemachineConfiner>();
@@ -76,7 +72,6 @@ namespace Assets.Scripts.Scenes
             {
                 var tree = Obj("Tree" + i, map, true, (i - 2) * 20, AreaRows * AreaSpacing / 2 + 4);
                 tree.AddComponent<Animator>();
-                tree.AddComponent<Collider2D>();
                 tree.AddComponent<TreeInteractable>();
                 tree.AddComponent<ColliderClickAudio>().clip = Resources.Load<AudioClip>("Audio/" + ClipName.ScreenTap);
                 Obj("hidePoint", tree.transform, true, 1, -1);
@@ -242,15 +237,6 @@ namespace Assets.Scripts.Scenes
             Button("ExchangeButtonClick", share.transform, share.ExchangeButtonClick);
             var exchange = Panel<ExchangeAwardPanel>(root, UiPanelType.ExchangeAwardPanel);
             Button("ExchangeButtonClick", exchange.transform, exchange.ExchangeButtonClick);
-
-            foreach (var type in new[]
-                     {
-                         UiPanelType.PlayerInfoPanel, UiPanelType.AchieveScoreIntroduce, UiPanelType.PickAwardPanel, UiPanelType.NewCommentPanel,
-                         UiPanelType.ScreenshotPanel, UiPanelType.NewsReplayPanel, UiPanelType.AboutUsPanel, UiPanelType.ContactUsPanel,
-                     })
-            {
-                Panel<UiPanelBase>(root, type);
-            }
         }
 
         /// <summary>Menu of a tapped house (askButtons[0]) or dog (askButtons[1]).</summary>
@@ -340,7 +326,6 @@ namespace Assets.Scripts.Scenes
                 Add<Toggle>("Ring" + i, rings).interactable = false;
             }
             panel.waitPurchaseObj = Obj("waitPurchaseObj", panel.transform, false);
-            panel.payChannelPanel = Obj("payChannelPanel", panel.transform, false);
             for (int i = 0; i < 3; i++)
             {
                 int tier = i;

@@ -10,7 +10,7 @@ namespace cn.sharesdk.unity3d
 {
     public enum PlatformType { WeChat = 22, WeChatMoments = 23 }
 
-    public enum ResponseState { Begin, Success, Fail, Cancel }
+    public enum ResponseState { Success, Fail, Cancel }
 
     public static class ContentType
     {
@@ -19,10 +19,9 @@ namespace cn.sharesdk.unity3d
 
     public class ShareContent
     {
-        internal int shareType;
         internal string imagePath;
 
-        public void SetShareType(int type) => shareType = type;
+        public void SetShareType(int type) { }
         public void SetImagePath(string path) => imagePath = path;
     }
 

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine's built-in components and assets: renderers, Camera, Collider2D,
 // Animator, AudioSource (each sound is logged), blank assets, JPEG encoding, Graphics and
 // RectTransformUtility. Nothing is drawn.
-using System.Collections.Generic;
 using System.IO;
 using StbImageWriteSharp;
 
@@ -65,11 +64,7 @@ namespace UnityEngine
             if (clip) Player.Log($"[music] {clip.assetPath ?? clip.name}{Describe()}");
         }
 
-        public void PlayOneShot(AudioClip audioClip)
-        {
-            if (!audioClip) Debug.LogWarning("PlayOneShot was called with a null AudioClip.");
-            else Player.Log($"[sound] {audioClip.assetPath ?? audioClip.name}{Describe()}");
-        }
+        public void PlayOneShot(AudioClip audioClip) => Player.Log($"[sound] {audioClip.assetPath ?? audioClip.name}{Describe()}");
 
         private string Describe() => mute ? " (muted)" : level < 1 ? $" (volume {level:0.##})" : string.Empty;
     }
@@ -95,10 +90,8 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
-        public void SetFloat(string name, float value) => values[name] = value;
-        public void SetColor(string name, Color value) => values[name] = value;
+        public void SetFloat(string name, float value) { }
+        public void SetColor(string name, Color value) { }
     }
 
     public static class Graphics

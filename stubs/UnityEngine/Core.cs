@@ -17,7 +17,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Player.Log(message?.ToString());
-        public static void LogWarning(object message) => Player.Log("[warning] " + message);
         public static void LogError(object message) => Player.Log("[error] " + message);
 
         public static void LogException(Exception e)
@@ -27,7 +26,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
+    public enum RuntimePlatform { IPhonePlayer, Android, LinuxPlayer }
 
     public static class Application
     {
@@ -68,9 +67,9 @@ namespace UnityEngine
         public static string deviceModel => Environment.GetEnvironmentVariable("UNITY_DEVICE_MODEL") ?? "PC";
     }
 
-    public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, Menu }
+    public enum KeyCode { Escape }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Moved }
 
     public struct Touch
     {
@@ -202,10 +201,7 @@ namespace UnityEngine
 
     public class YieldInstruction { }
 
-    public sealed class Coroutine : YieldInstruction
-    {
-        internal bool done;
-    }
+    public sealed class Coroutine : YieldInstruction { }
 
     public sealed class WaitForSeconds : YieldInstruction
     {

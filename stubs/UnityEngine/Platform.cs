@@ -1,8 +1,7 @@
 // Stand-ins for the device: the Android bridge (AndroidJavaObject and AndroidJavaClass print each
 // call and run an AndroidJavaRunnable handed to them) and iOS local notifications
-// (UnityEngine.iOS keeps and prints what is scheduled and cleared).
+// (UnityEngine.iOS prints what is scheduled and cleared).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -51,7 +50,7 @@ namespace UnityEngine
 
 namespace UnityEngine.iOS
 {
-    public enum CalendarUnit { Era = 2, Year = 4, Month = 8, Day = 16, Hour = 32, Minute = 64 }
+    public enum CalendarUnit { Day = 16 }
 
     public class LocalNotification
     {
@@ -62,21 +61,12 @@ namespace UnityEngine.iOS
 
     public static class NotificationServices
     {
-        private static readonly List<LocalNotification> scheduled = new List<LocalNotification>();
-
-        static NotificationServices() => Engine.Reset += scheduled.Clear;
-
         public static void ScheduleLocalNotification(LocalNotification notification)
         {
-            scheduled.Add(notification);
             var repeat = notification.repeatInterval == CalendarUnit.Day ? " every day" : string.Empty;
             Player.Log($"[notification] {notification.fireDate:yyyy-MM-dd HH:mm:ss}{repeat}: {notification.alertBody}");
         }
 
-        public static void CancelAllLocalNotifications()
-        {
-            scheduled.Clear();
-            Player.Log("[notification] cleared");
-        }
+        public static void CancelAllLocalNotifications() => Player.Log("[notification] cleared");
     }
 }

@@ -114,9 +114,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler
     {
-        public class ButtonClickedEvent : UnityEvent { }
-
-        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
+        public UnityEvent onClick { get; } = new UnityEvent();
 
         public void OnPointerClick(PointerEventData eventData)
         {
@@ -126,9 +124,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public class ToggleEvent : UnityEvent<bool> { }
-
-        public ToggleEvent onValueChanged = new ToggleEvent();
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
         [SerializeField] private bool on;
         private ToggleGroup toggleGroup;
 
@@ -168,9 +164,7 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
-
-        public SliderEvent onValueChanged { get; } = new SliderEvent();
+        public UnityEvent<float> onValueChanged { get; } = new UnityEvent<float>();
         [SerializeField] private float current;
 
         public float value
