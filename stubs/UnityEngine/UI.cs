@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.UI, UnityEngine.Events and UnityEngine.EventSystems: the UI components
 // the game uses, UnityEvent, and the pointer events the player sends.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.EventSystems;
@@ -13,47 +14,43 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
+    /// <summary>The listeners of an event; each invoke runs a copy, so a listener may change the list.</summary>
     public abstract class UnityEventBase
     {
-        public abstract void RemoveAllListeners();
+        private readonly List<Delegate> listeners = new List<Delegate>();
+
+        public void RemoveAllListeners() => listeners.Clear();
+        protected void Add(Delegate call) => listeners.Add(call);
+        protected List<T> Listeners<T>() => listeners.Cast<T>().ToList();
     }
 
     public class UnityEvent : UnityEventBase
     {
-        private readonly List<UnityAction> listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) => listeners.Add(call);
-        public override void RemoveAllListeners() => listeners.Clear();
+        public void AddListener(UnityAction call) => Add(call);
 
         public void Invoke()
         {
-            foreach (var l in listeners.ToList()) l();
+            foreach (var l in Listeners<UnityAction>()) l();
         }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public override void RemoveAllListeners() => listeners.Clear();
+        public void AddListener(UnityAction<T0> call) => Add(call);
 
         public void Invoke(T0 arg0)
         {
-            foreach (var l in listeners.ToList()) l(arg0);
+            foreach (var l in Listeners<UnityAction<T0>>()) l(arg0);
         }
     }
 
     public class UnityEvent<T0, T1> : UnityEventBase
     {
-        private readonly List<UnityAction<T0, T1>> listeners = new List<UnityAction<T0, T1>>();
-
-        public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
-        public override void RemoveAllListeners() => listeners.Clear();
+        public void AddListener(UnityAction<T0, T1> call) => Add(call);
 
         public void Invoke(T0 arg0, T1 arg1)
         {
-            foreach (var l in listeners.ToList()) l(arg0, arg1);
+            foreach (var l in Listeners<UnityAction<T0, T1>>()) l(arg0, arg1);
         }
     }
 }
