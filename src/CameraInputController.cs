@@ -33,6 +33,7 @@ namespace Assets.Scripts
             {
                 if (Input.touchCount == 1)
                 {
+                    isZoom = false;
                     //只允许在滚动视图是操作
                     if (!gamemapBackground.IsBackgroundTap)
                     {

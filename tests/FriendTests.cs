@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Assets.Scripts.BabyFarm;
 using UnityEngine;
 using Xunit;
@@ -55,8 +56,24 @@ namespace Tests
             Assert.Contains("VisiteButton", row);
             Assert.DoesNotContain("SexButton", row);
             Assert.DoesNotContain("BabyButton", row);
+            s.Do("click " + Friend + "VisiteButton");
+            Assert.Contains("骨头不够", Tips(s));
+            Assert.Equal(500, FindWealth(s).Bone.Value);
+            Code(s, Bones + "1000");
             s.Do("click " + Friend + "VisiteButton", "wait 4.5");
-            Assert.Equal(-20, FindWealth(s).Bone.Value);
+            Assert.Equal(480, FindWealth(s).Bone.Value);
+
+            // Opened again with two friends, the list holds each once.
+            Code(s, "c7eb359a90209a325ea5ed143d2ed555-5");
+            s.Do("wait 3.6", "click " + Ui + "AchieveNewDogPanel/AchieveDogPanel", "click " + Ui + "AchieveNewDogPanel/AchieveHousePanel",
+                "click Map/HouseAreas/HouseArea38", "click Map/HouseAreas/HouseArea38/MakesureClick/sure", "click " + Ui + "AskTipPanel/OnSureButtonClick");
+            Code(s, Friends100);
+            OpenFriends(s);
+            s.Do("click " + Sheet + "HideBox");
+            OpenFriends(s);
+            var list = s.Show(Sheet + "DogPage/DogFriends/friendItemRoot");
+            Assert.Single(Regex.Matches(list, "DogMini/2"));
+            Assert.Single(Regex.Matches(list, "DogMini/5"));
         }
 
         [Fact]

@@ -115,6 +115,15 @@ namespace Tests
             s.Do("click " + Sheet + "DogPage/DogActions/actionOption/Action1/UnlockButton/UnlockMask");
             Assert.Contains("Action1", s.Show(House1 + "/DogAction"));
             Assert.Contains("UnlockMask [toggle on]", s.Show(Sheet + "DogPage/DogActions/actionOption/Action1"));
+
+            // Another house's sheet neither fires this house's toggles nor leaves its unlock on a slot still locked there.
+            s.Do("click " + Sheet + "DogPage/DogActions/actionOption/Action2/UnlockButton/UnlockMask",
+                "click " + Sheet + "DogPage/DogActions/actionOption/Action1/UnlockButton/UnlockMask");
+            Assert.DoesNotContain("Action1", s.Show(House1 + "/DogAction"));
+            s.Do("click " + Sheet + "HideBox", "click " + FriendTests.House2 + "/DogAction/Action1", "click " + Menu + "DogButtons/UnlockTipButton",
+                "click " + Sheet + "DogPage/DogTab1", "click " + Sheet + "DogPage/DogActions/actionOption/Action3/UnlockButton", "wait 2.5");
+            Assert.DoesNotContain("Action1", s.Show(House1 + "/DogAction"));
+            Assert.Equal("", s.Show(Sheet + "Award"));
         }
 
         [Fact]
@@ -175,6 +184,8 @@ namespace Tests
             Assert.Contains("foundDogCountText \"2/30\"", album);
             Assert.Contains("AtlasFoundDogItem002", album);
             Assert.Contains("AtlasLockDogItem028", album);
+            s.Do("click " + Ui + "AtlasPanel/HideBox", "click " + Ui + "MainPanel/AtlasPanel", "click " + Ui + "AtlasPanel/HideBox", "click " + Ui + "MainPanel/AtlasPanel");
+            Assert.DoesNotContain("AtlasFoundDogItem003", s.Show(Ui + "AtlasPanel"));
             s.Do("click " + Ui + "AtlasPanel/dogScorll/dogScorllContent/dogFoundContent/Content/AtlasFoundDogItem001");
             Assert.Contains("houseDogNameText \"Dog 1\"", s.Show(Sheet));
         }

@@ -27,6 +27,14 @@ namespace Tests
             Code(s, "bb43a50f8e034f155a22df6f7c3a9b97");
             Assert.Equal(30, FindWealth(s).Level.Value);
             Assert.Contains("您的等級已達到上限", s.Show(Ui + "TipPanel"));
+
+            // At the cap, hearts that reach the requirement are kept and no level-up is shown.
+            s.Do("quit");
+            PlayerPrefs.SetInt("Heart", 14499);
+            s.Start();
+            s.Do("wait 4", "click Background");
+            Assert.Equal(14500, FindWealth(s).Heart.Value);
+            Assert.Equal("", s.Show(Ui + "LevelUpPanel"));
         }
 
         [Fact]

@@ -32,6 +32,10 @@ namespace Assets.Scripts.GameMap
         /// </summary>
         public void OnPointerClick(PointerEventData eventData)
         {
+            if (gamemapBackground.IsBackgroundTap)
+            {
+                return;
+            }
             GameObject obj = eventData.pointerCurrentRaycast.gameObject;
             if (obj.name == "map_share")
             {

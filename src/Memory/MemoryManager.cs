@@ -368,7 +368,7 @@ namespace Assets.Scripts.Memory
         {
             var nowTime = DateTime.Now;
             //获取记录的时间天数
-            int offlineDay = PlayerPrefs.GetInt("OfflineDay", nowTime.DayOfYear - 1);
+            int offlineDay = PlayerPrefs.GetInt("OfflineDay", nowTime.AddDays(-1).DayOfYear);
             int enterGameDay = PlayerPrefs.GetInt("EnterGameDay");
             int continuousDay = PlayerPrefs.GetInt("ContinuousDay", 1);
 
@@ -377,7 +377,7 @@ namespace Assets.Scripts.Memory
                 PlayerPrefs.SetInt("OfflineDay", nowTime.DayOfYear);
 
                 // Only an exactly consecutive day continues the streak; any gap restarts it at day 1.
-                if (offlineDay + 1 == nowTime.DayOfYear)
+                if (offlineDay == nowTime.AddDays(-1).DayOfYear)
                 {
                     var dayAward =
                         (ContinuousDayAward) uiManager.ShowBox(UiPanelType.ContinuousDayAward);
@@ -722,7 +722,7 @@ namespace Assets.Scripts.Memory
 
         public double PlayerPrefsGetDouble(string key, double defaultValue)
         {
-            double rtn = Constant.IsContainKey(PrefsJd, key) ?Convert.ToDouble(PrefsJd[key]) : defaultValue;
+            double rtn = Constant.IsContainKey(PrefsJd, key) ?Convert.ToDouble(PrefsJd[key].ToString()) : defaultValue;
             return rtn;
 
         }

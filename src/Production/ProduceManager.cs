@@ -223,7 +223,7 @@ namespace Assets.Scripts.Production
                 var nowSeconds = timeNow.Ticks/10000000L;
                 var offlineSeconds = nowSeconds - pauseSeconds;
                 DogGameWaitSecond += offlineSeconds;
-                var offlineMinute = offlineSeconds / 60;
+                var offlineMinute = offlineSeconds / 60f;
                 {
                     foreach (var index in produceDictionary.Keys) {
                         var info = produceDictionary[index];

@@ -238,7 +238,13 @@ namespace Assets.Scripts.Wealth
             // This is read before AddLevel because raising Level makes the subscription overwrite
             // LevelUpHeart with the next level's requirement.
             var needHeart = LevelUpHeart.Value;
+            // At the cap AddLevel only shows its tip, and the hearts are kept.
+            var level = Level.Value;
             AddLevel();
+            if (Level.Value == level)
+            {
+                return;
+            }
             Heart.Value -= needHeart;
             uiManager.ShowBox(UiPanelType.LevelUpPanel);
         }

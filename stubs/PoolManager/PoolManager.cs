@@ -1,6 +1,6 @@
 // Stand-in for PathologicalGames' PoolManager: a SpawnPool component registers itself by pool name
 // on Awake; Spawn instantiates or reuses a named prefab, active, under the pool or the given
-// parent; Despawn deactivates an instance for reuse.
+// parent; Despawn deactivates an instance and moves it back under the pool for reuse.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -56,6 +56,7 @@ namespace PathologicalGames
             spawned.Remove(entry);
             despawned.Add(entry);
             instance.gameObject.SetActive(false);
+            instance.SetParent(transform, false);
         }
     }
 }

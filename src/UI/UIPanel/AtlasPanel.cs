@@ -84,22 +84,22 @@ namespace Assets.Scripts.UI.UIPanel
 
             //清空图集
             var dogFoundContainer = dogFoundContent.Find("Content");
-            for (int i = 0;i<dogFoundContainer.childCount;i++)
+            for (int i = dogFoundContainer.childCount - 1; i >= 0; i--)
             {
                 itemPool.Despawn(dogFoundContainer.GetChild(i));
             }
             var dogLockContainer = dogLockContent.Find("Content");
-            for (int i=0;i<dogLockContainer.childCount;i++)
+            for (int i = dogLockContainer.childCount - 1; i >= 0; i--)
             {
                 itemPool.Despawn(dogLockContainer.GetChild(i));
             }
             var houseFoundContainer = houseFoundContent.Find("Content");
-            for (int i=0;i<houseFoundContainer.childCount;i++)
+            for (int i = houseFoundContainer.childCount - 1; i >= 0; i--)
             {
                 itemPool.Despawn(houseFoundContainer.GetChild(i));
             }
             var houseLockContainer = houseLockContent.Find("Content");
-            for(int i=0;i<houseLockContainer.childCount;i++)
+            for (int i = houseLockContainer.childCount - 1; i >= 0; i--)
             {
                 itemPool.Despawn(houseLockContainer.GetChild(i));
             }

@@ -64,7 +64,8 @@ namespace Assets.Scripts.UI.UIPanel
         {
             float leaveTime = WAIT_GAME_SECONDES;
 
-            while (leaveTime > 0)
+            // A find during the last second's wait still completes.
+            while (leaveTime > 0 || isFindDog)
             {
                 if (isFindDog)
                 {

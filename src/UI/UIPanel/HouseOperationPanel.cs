@@ -334,13 +334,12 @@ namespace Assets.Scripts.UI.UIPanel
                             int aindex = i;
                             Toggle openActionToggle = unlockMask.GetComponent<Toggle>();
                             Text toggleText = openActionToggle.transform.Find("Text").GetComponent<Text>();
-                            // isOn is set before the old listeners are removed, so a handler left
-                            // from an earlier refresh can still fire here and call OpenDogAction.
+                            // The panel is refreshed many times, so old listeners are cleared to
+                            // avoid calling OpenDogAction more than once per click, and before isOn
+                            // is set so that a handler left from an earlier refresh cannot fire.
+                            openActionToggle.onValueChanged.RemoveAllListeners();
                             openActionToggle.isOn = houseManager.GetDogActionState(clickIndex, aindex);
                             toggleText.text = openActionToggle.isOn ? "隱藏" : "放置";
-                            // The panel is refreshed many times, so old listeners are cleared to
-                            // avoid calling OpenDogAction more than once per click.
-                            openActionToggle.onValueChanged.RemoveAllListeners();
                             openActionToggle.onValueChanged.AddListener((ison) =>
                             {
                                 bool result = houseManager.OpenDogAction(clickIndex, aindex, ison);
@@ -395,6 +394,7 @@ namespace Assets.Scripts.UI.UIPanel
                     {
                         unlockRoot.Find("UnlockMask").gameObject.SetActive(false);
                         unlockRoot.Find("LockMask").gameObject.SetActive(true);
+                        unlockButton.onClick.RemoveAllListeners();
                     }
                 }
             };
@@ -406,10 +406,9 @@ namespace Assets.Scripts.UI.UIPanel
             babyFarmFullTipObj.SetActive(isFullSeat);
             //朋友資訊
             List<KeyValuePair<int, int>> avalueList = houseInfo.FriendValueDic.OrderByDescending(pair => pair.Value).ToList();
-            // Despawning while iterating by index assumes the pool moves items out of
-            // friendItemRoot at a later point; if it did so right away, every other child would be
-            // skipped.
-            for (int i = 0; i < friendItemRoot.childCount; i++)
+            // Despawning moves each item out of friendItemRoot, so the children are taken from the
+            // last.
+            for (int i = friendItemRoot.childCount - 1; i >= 0; i--)
             {
                 Transform itemObj = friendItemRoot.GetChild(i);
                 itemPool.Despawn(itemObj);
@@ -522,9 +521,13 @@ namespace Assets.Scripts.UI.UIPanel
                 bool isNeighbor = houseManager.IsNeighbor(dogindex2, dogindex1);
                 visiteButton.onClick.AddListener(() =>
                 {
+                    if (wealthManager.Bone.Value < 520)
+                    {
+                        TipPanel tipPanel = PushPanel(UiPanelType.TipPanel) as TipPanel;
+                        tipPanel.SetTip("主人的骨头不够啊,不能拜访哦～");
+                        return;
+                    }
                     houseManager.OnVisiteFriendDirect(dogindex2, dogindex1);
-                    // The visit cost is deducted with no balance check, so the bone total can fall
-                    // below the shown cost.
                     wealthManager.AddBone(-520);
                     HideBox();
                 });

@@ -123,9 +123,8 @@ namespace Assets.Scripts.UI.UIPanel
                 return false;
             try
             {
-                // A suffix that is not an integer throws and yields false. Any well-formed prefix
-                // and number then return true, even an unmatched prefix, which changes nothing but
-                // still closes the panel.
+                // A suffix that is not an integer throws and yields false, and so does an
+                // unmatched prefix.
                 int value = Convert.ToInt32(arry[1]);
                 switch (arry[0])
                 {
@@ -159,7 +158,7 @@ namespace Assets.Scripts.UI.UIPanel
                         }
                         break;
                     default:
-                        break;
+                        return false;
                 }
                 return true;
             }
